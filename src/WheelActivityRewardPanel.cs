@@ -60,8 +60,8 @@ namespace SydaTia.Game
 
             string icon = reward[1];
             string title = reward[2];
-            // Field 3 is the fragment id credited on the ad reward; field 0 is the reward table id
-            // used for the server check.
+            // Field 3 is the fragment id credited on the ad reward, and the prize of that fragment
+            // has the same id in the reward table; field 0 is the slot's position.
             m_RewardID = int.Parse(reward[3]);
 
             m_ImgIcon.sprite = m_Loader.FindSprite("WheelActivitySpritesData", icon);
@@ -83,7 +83,7 @@ namespace SydaTia.Game
 
                     TMonoSingleton<DataAnalysisMgr>.S.CustomEvent ("activity_fragment_video");
 
-                    TDWheelActivityReward viplevelconf = TDWheelActivityRewardTable.GetData(m_ID);
+                    TDWheelActivityReward viplevelconf = TDWheelActivityRewardTable.GetData(m_RewardID);
 
                     if (viplevelconf != null)
                     {
