@@ -75,26 +75,26 @@ namespace SydaTia.Game
 
         public void ReportCollectPrize(string serverID, Action<CreditReceive> callback)
         {
-            ActivityStatus stock = Stock(serverID);
-            int code = stock.rest_collect_number > 0 ? 0 : 1;
-            if (code == 0)
-            {
-                stock.rest_collect_number--;
-            }
-            Console.WriteLine("[CreditServer] collect " + serverID + ": code " + code);
-            callback(new CreditReceive { code = code });
+            callback(Report("collect " + serverID, ref Stock(serverID).rest_collect_number));
         }
 
         public void ReportClaimPrize(string serverID, Action<CreditReceive> callback)
         {
-            ActivityStatus stock = Stock(serverID);
-            int code = stock.rest_claim_number > 0 ? 0 : 1;
+            callback(Report("claim " + serverID, ref Stock(serverID).rest_claim_number));
+        }
+
+        /// <summary>
+        /// A report takes one from the stock; with none left it is refused (code 1).
+        /// </summary>
+        private static CreditReceive Report(string report, ref int stock)
+        {
+            int code = stock > 0 ? 0 : 1;
             if (code == 0)
             {
-                stock.rest_claim_number--;
+                stock--;
             }
-            Console.WriteLine("[CreditServer] claim " + serverID + ": code " + code);
-            callback(new CreditReceive { code = code });
+            Console.WriteLine("[CreditServer] " + report + ": code " + code);
+            return new CreditReceive { code = code };
         }
 
         public void StoreUserData(string key, string value, Action<CreditReceive> callback)

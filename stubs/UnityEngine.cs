@@ -466,11 +466,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, name = string.Format("{0}x{1}", rect.width, rect.height) };
+            return new Sprite { name = string.Format("{0}x{1}", rect.width, rect.height) };
         }
     }
 
