@@ -276,7 +276,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -321,7 +320,6 @@ namespace UnityEngine
         /// </summary>
         public static void RunFrame(float deltaTime)
         {
-            Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             foreach (var message in new[] { "Start", "Update", "LateUpdate" })
             {
