@@ -110,25 +110,17 @@ namespace SydaTia.Game.Tests
         }
 
         [Fact]
-        public void FragmentRewardAddsTheFragmentAfterTheAd()
+        public void FragmentRewardAddsTheFragmentAndTheLastOneReportsThatPrizesCollectOnly()
         {
+            Data.AddItem(5, 14);
+            int speaker = Stock("wheel_prize_5").rest_collect_number;
+            int cooker = Stock("wheel_prize_2").rest_collect_number;
             AbstractPanel panel = UI.OpenTopPanel(WheelActUIID.RewardPanel, null, "2,gn_jiangpin_2,蓝牙音箱,5");
             Assert.Equal("蓝牙音箱 碎片 x1", Text(panel, "m_TxtTitle"));
 
             Click(panel, "m_BtnReward");
             Assert.Null(Open<WheelActivityRewardPanel>());
-            Assert.Equal(1, Data.GetDataByID(5).piece);
-        }
-
-        [Fact]
-        public void LastFragmentReportsTheCollectOfThatFragmentsPrizeOnly()
-        {
-            Data.AddItem(5, 14);
-            int speaker = Stock("wheel_prize_5").rest_collect_number;
-            int cooker = Stock("wheel_prize_2").rest_collect_number;
-
-            AbstractPanel panel = UI.OpenTopPanel(WheelActUIID.RewardPanel, null, "2,gn_jiangpin_2,蓝牙音箱,5");
-            Click(panel, "m_BtnReward");
+            Assert.Equal(15, Data.GetDataByID(5).piece);
             Assert.Equal(speaker - 1, Stock("wheel_prize_5").rest_collect_number);
             Assert.Equal(cooker, Stock("wheel_prize_2").rest_collect_number);
         }
