@@ -52,12 +52,12 @@ namespace SydaTia.Game
         }
         
         /// <summary>
-        /// Clears fragments but leaves m_MapItemData filled, so the map and list only stay in step
-        /// if nothing reads the map afterwards.
+        /// Clears fragments; the map is dropped too, so it is built again from the empty list.
         /// </summary>
         public override void ResetActivityData()
         {
             lstItemData.Clear();
+            m_MapItemData = null;
             SetDataDirty();
         }
 

@@ -68,6 +68,8 @@ namespace SydaTia.Game.Tests
             Data.saveWindow = "2019-1-1,2019-1-7";
             Data.CheckTime();
             Assert.Empty(Data.lstItemData);
+            Data.AddItem(2);
+            Assert.Equal(1, Data.lstItemData.Single().piece);
         }
 
         [Fact]
