@@ -33,6 +33,7 @@ namespace SydaTia.Game
 
         protected override void OnPanelOpen(params object[] args)
         {
+            m_BtnOK.interactable = true;
             // Without a reward config m_Conf keeps its old value, or stays null so OK does
             // nothing.
             if (null == args || args.Length < 1)
@@ -76,14 +77,24 @@ namespace SydaTia.Game
                 return;
             }
 
-            // The prize is only claimed after the server accepts the coin cost; on failure nothing
-            // is shown.
-            TSingleton<CreditServerMgr>.S.MissionSubmitCost(m_Conf.coinNum, success =>
+            // The coins are spent only while the server still has the prize to claim, and OK stays
+            // off until the panel opens again, so they are spent once. The prize is only claimed
+            // after the server accepts the coin cost; on failure nothing is shown.
+            m_BtnOK.interactable = false;
+            TSingleton<CreditServerMgr>.S.HandleActivityStatus(m_Conf.serverID, status =>
             {
-                if (success) //提交
+                if (null == status || null == status.data || status.data.rest_claim_number <= 0)
                 {
-                    GetReward();
+                    TSingleton<FloatMessage>.S.ShowMsg("已被抢兑一空，下次早点兑换");
+                    return;
                 }
+                TSingleton<CreditServerMgr>.S.MissionSubmitCost(m_Conf.coinNum, success =>
+                {
+                    if (success) //提交
+                    {
+                        GetReward();
+                    }
+                });
             });
         }
 
@@ -94,7 +105,7 @@ namespace SydaTia.Game
             TSingleton<CreditServerMgr>.S.HandleActivityStatus(m_Conf.serverID,
                 dataReceive =>
                 {
-                    if (dataReceive.data.rest_claim_number > 0)
+                    if (null != dataReceive && null != dataReceive.data && dataReceive.data.rest_claim_number > 0)
                     {
                         WheelActivityItemData itemData = ActivityDataMgr.GetWheelActivityData()
                             .GetDataByID(m_Conf.pieceID);
@@ -139,6 +150,11 @@ namespace SydaTia.Game
         {
             CloseSelfPanel();
             return BackKeyCodeResult.PROCESS_AND_BLOCK;
+        }
+
+        private void OnDestroy()
+        {
+            TSingleton<EventSystem>.S.UnRegister(CreditEventID.OnCreditStoreDataChange, UpdateInfo);
         }
     }
 }

@@ -47,6 +47,14 @@ namespace Qarth
             m_Handlers[id].Add(fun);
         }
 
+        public void UnRegister<T>(T key, OnEvent fun) where T : IConvertible
+        {
+            if (m_Handlers.TryGetValue(key.ToInt32(null), out var handlers))
+            {
+                handlers.Remove(fun);
+            }
+        }
+
         public void Send<T>(T key, params object[] param) where T : IConvertible
         {
             int id = key.ToInt32(null);

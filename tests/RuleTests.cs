@@ -120,6 +120,7 @@ namespace SydaTia.Game.Tests
             SellOut("wheel_prize_1");
             Click(form, "m_BtnOK");
             Assert.Contains("已被抢兑一空，下次早点兑换", Output.ToString());
+            Assert.Equal(1000, DataClassHandler<CreditLocalData>.data.coins);
             Assert.Equal(30, Data.GetDataByID(1).piece);
             Assert.Empty(Data.lstRedeemData);
         }
