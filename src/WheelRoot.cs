@@ -126,16 +126,16 @@ namespace SydaTia.Game
                     bool canGetPiece = false;
                     TSingleton<CreditServerMgr>.S.HandleActivityStatus(rewardStr.serverID, (dataReceive) =>
                     {
-                        if (dataReceive.data.rest_collect_number > 0)   //还可以领取,随机抽
+                        if (null != dataReceive && null != dataReceive.data && dataReceive.data.rest_collect_number > 0)   //还可以领取,随机抽
                         {
                             canGetPiece = true;
+                        }
 
-                            if (!canGetPiece)
-                            {
-                                reward = 8;     //领取大额大礼包
-                                StopCoroutine ("SetHighIndex");
-                                StartCoroutine (SetHighIndex(GetIndexReward(reward)));
-                            }
+                        if (!canGetPiece)
+                        {
+                            reward = 8;     //领取大额大礼包
+                            StopCoroutine ("SetHighIndex");
+                            StartCoroutine (SetHighIndex(GetIndexReward(reward)));
                         }
                     });
                 }
@@ -144,8 +144,9 @@ namespace SydaTia.Game
                     reward = 8;
                 }
             }
-            // Any earlier-started coroutine is not stopped here, so a late server reply could
-            // start a second animation.
+            // A run that the server's reply has already started is stopped first, so one animation
+            // runs.
+            StopCoroutine ("SetHighIndex");
             StartCoroutine (SetHighIndex(GetIndexReward(reward)));
 
             TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("activity_draw_times", m_WheelActivityData.count.ToString());

@@ -275,7 +275,10 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time { get; internal set; }
+        // Summed as a double, so frames stay their frame time apart however long the run.
+        internal static double elapsed;
+
+        public static float time { get { return (float)elapsed; } }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -320,7 +323,7 @@ namespace UnityEngine
         /// </summary>
         public static void RunFrame(float deltaTime)
         {
-            Time.time += deltaTime;
+            Time.elapsed += deltaTime;
             foreach (var message in new[] { "Start", "Update", "LateUpdate" })
             {
                 foreach (var behaviour in Behaviours())

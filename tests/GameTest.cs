@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Qarth;
@@ -17,8 +18,8 @@ using Xunit;
 namespace SydaTia.Game.Tests
 {
     /// <summary>
-    /// Starts the game as the host does, with an empty persistentDataPath, and cleans it after.
-    /// Console lines (FloatMessage, Log, analytics) are kept in Output.
+    /// Starts the game as the host does, with an empty persistentDataPath and a new credit server,
+    /// and cleans it after. Console lines (FloatMessage, Log, analytics) are kept in Output.
     /// </summary>
     public abstract class GameTest : IDisposable
     {
@@ -29,6 +30,7 @@ namespace SydaTia.Game.Tests
         {
             Clear();
             Directory.Delete(Application.persistentDataPath, true);
+            typeof(TSingleton<CreditServerMgr>).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Console.SetOut(Output);
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Start();
@@ -123,6 +125,10 @@ namespace SydaTia.Game.Tests
             while (Stock(serverID).rest_claim_number > 0)
             {
                 TSingleton<CreditServerMgr>.S.ReportClaimPrize(serverID, reply => { });
+            }
+            while (Stock(serverID).rest_collect_number > 0)
+            {
+                TSingleton<CreditServerMgr>.S.ReportCollectPrize(serverID, reply => { });
             }
         }
     }

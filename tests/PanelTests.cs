@@ -110,6 +110,25 @@ namespace SydaTia.Game.Tests
         }
 
         [Fact]
+        public void LastFragmentWithNoCollectStockSteersTheSpinToTheRedPacketGame()
+        {
+            WheelActivityPanel wheel = OpenWheel();
+            OpenEventWindow();
+            foreach (TDWheelActivityReward prize in TDWheelActivityRewardTable.dataList.Take(7))
+            {
+                Data.AddItem(prize.pieceID, prize.pieceNum - 1);
+                SellOut(prize.serverID);
+            }
+            for (int spin = 0; spin < 3; spin++)
+            {
+                Click(wheel, "m_BtnRoll");
+                Run(8);
+                Assert.Null(Open<WheelActivityRewardPanel>());
+                Click(Open<WheelActivityPlayPanel>(), "m_BtnClose");
+            }
+        }
+
+        [Fact]
         public void FragmentRewardAddsTheFragmentAndTheLastOneReportsThatPrizesCollectOnly()
         {
             Data.AddItem(5, 14);
