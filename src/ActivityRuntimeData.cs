@@ -83,7 +83,7 @@ namespace SydaTia.Game
                 data = new WheelActivityItemData();
                 data.SetDirtyRecorder(ActivityDataMgr.dataDirtyRecorder);
                 data.id = id;
-                data.SetPiece(num);
+                data.piece = num;
                 lstItemData.Add(data);
                 // The item goes into both the list and the map so lookups stay in step with the
                 // saved list.
@@ -166,8 +166,8 @@ namespace SydaTia.Game
         {
             piece = num;
             SetDataDirty();
-            // Sends the event itself, so a first AddItem raises OnAddWheelActivityItem twice: once
-            // here and once in AddItem.
+            // Sends the event itself, so clearing a prize's fragments refreshes the cards and the
+            // redeem list; AddItem sets a new item's piece directly and sends the event once.
             TSingleton<EventSystem>.S.Send(ActivityEventID.OnAddWheelActivityItem, id);
         }
     }

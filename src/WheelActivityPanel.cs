@@ -24,8 +24,8 @@ namespace SydaTia.Game
 
         public void SetData(ResLoader loader,TDWheelActivityReward conf)
         {
-            // Registers on each SetData call and never unregisters, so calling SetData again adds
-            // another handler.
+            // Registers on each SetData call, so calling SetData again adds another handler; the
+            // handler is dropped when the card is destroyed.
             TSingleton<EventSystem>.S.Register(ActivityEventID.OnAddWheelActivityItem, HandleEvent);
             m_Conf = conf;
             // May be null until the first fragment of this prize is collected; UpdatePiece looks
@@ -65,6 +65,11 @@ namespace SydaTia.Game
             {
                 UpdatePiece();
             }
+        }
+
+        void OnDestroy()
+        {
+            TSingleton<EventSystem>.S.UnRegister(ActivityEventID.OnAddWheelActivityItem, HandleEvent);
         }
     }
     

@@ -40,7 +40,7 @@ namespace SydaTia.Game
         protected override void OnPanelOpen(params object[] args)
         {
             // Chooses the packet art for this opening; every packet and the title share one style.
-            m_Type = RandomHelper.Range(0, 1);
+            m_Type = RandomHelper.Range(0, 2);
             for (int i = 0; i < m_Items.Length; i++)
             {
                 m_Items[i].OnOpen(m_Type);

@@ -53,14 +53,11 @@ namespace SydaTia.Game
         {
             base.OnOpen();
             List<WheelActivityRedeemData> data = ActivityDataMgr.GetWheelActivityData().lstRedeemData;
-            // Records beyond the number of slots are not shown; rows with no matching record keep
-            // whatever they showed before.
-            for (int i = 0; i < data.Count; i++)
+            // Records beyond the number of slots are not shown; rows with no matching record hide
+            // their texts.
+            for (int i = 0; i < m_Items.Length; i++)
             {
-                if (i < m_Items.Length)
-                {
-                    m_Items[i].SetData(data[i]);
-                }
+                m_Items[i].SetData(i < data.Count ? data[i] : null);
             }
             m_ObjNoReward.SetActive(data.Count <= 0);
         }

@@ -86,11 +86,12 @@ namespace SydaTia.Game
                 return;
             }
 
-            // The stock text updates when the reply arrives, which may be after the row has been
-            // reused for another index.
+            // The stock text updates when the reply arrives, unless the row has been reused for
+            // another prize by then.
+            TDWheelActivityReward conf = m_Conf;
             TSingleton<CreditServerMgr>.S.HandleActivityStatus(m_Conf.serverID, (dataReceive) =>
             {
-                if (m_TxtNum != null && dataReceive != null && dataReceive.data != null)
+                if (m_TxtNum != null && dataReceive != null && dataReceive.data != null && conf == m_Conf)
                     m_TxtNum.text = string.Format("剩余{0}份", dataReceive.data.rest_claim_number);
             });
         }
@@ -116,7 +117,7 @@ namespace SydaTia.Game
 
                 // The server's remaining stock decides the claim, not the local fragment count
                 // alone.
-                if (dataReceive.data.rest_claim_number > 0)
+                if (dataReceive != null && dataReceive.data != null && dataReceive.data.rest_claim_number > 0)
                 {
                     TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("activity_redeem_reward_get", m_Conf.dotName);
 
@@ -145,7 +146,7 @@ namespace SydaTia.Game
                     return;
                 }
 
-                // Reached only when the server reports no stock left.
+                // Reached when the server reports no stock left, or no status at all.
                 TSingleton<FloatMessage>.S.ShowMsg("已被抢兑一空，下次早点兑换");
             });
         }

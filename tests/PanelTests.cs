@@ -60,6 +60,10 @@ namespace SydaTia.Game.Tests
             Data.AddItem(5, 3);
             Assert.Equal("3/15", Text(card, "m_TxtPiece"));
             Assert.Equal(0.2f, Find<Slider>(card, "m_SliderPiece").value, 3);
+
+            GameObject.Destroy(wheel.gameObject);
+            Data.AddItem(5);
+            Assert.Equal("3/15", Text(card, "m_TxtPiece"));
         }
 
         [Fact]
@@ -233,9 +237,10 @@ namespace SydaTia.Game.Tests
             Data.AddRedeemItemData(3, CustomExtensions.GetTimeStamp());
             UI.OpenTopPanel(WheelActUIID.ActivityRecordPanel, null);
             Assert.Null(Find<Transform>(records, "m_ObjNoReward"));
-            WheelActivityRecordItem row = records.GetComponentsInChildren<WheelActivityRecordItem>()[0];
-            Assert.Equal("小米扫地机器人", Text(row, "m_TxtName"));
-            Assert.Equal(DateTime.Today.ToShortDateString(), Text(row, "m_TxtTime"));
+            WheelActivityRecordItem[] rows = records.GetComponentsInChildren<WheelActivityRecordItem>();
+            Assert.Equal("小米扫地机器人", Text(rows[0], "m_TxtName"));
+            Assert.Equal(DateTime.Today.ToShortDateString(), Text(rows[0], "m_TxtTime"));
+            Assert.Null(Find<Text>(rows[1], "m_TxtName"));
         }
 
         [Fact]
