@@ -78,24 +78,23 @@ namespace SydaTia.Game
             // it.
             Action<bool> action = (bool click) => {
                     CloseSelfPanel ();
-                    var itemdat = ActivityDataMgr.GetWheelActivityData ();
-                    itemdat.AddItem(m_RewardID, 1);
+                    ActivityDataMgr.GetWheelActivityData ().AddItem(m_RewardID, 1);
 
                     TMonoSingleton<DataAnalysisMgr>.S.CustomEvent ("activity_fragment_video");
 
-                    TDWheelActivityReward viplevelconf = TDWheelActivityRewardTable.GetData(m_RewardID);
+                    TDWheelActivityReward rewardConf = TDWheelActivityRewardTable.GetData(m_RewardID);
 
-                    if (viplevelconf != null)
+                    if (rewardConf != null)
                     {
-                        if (!string.IsNullOrEmpty(viplevelconf.serverID))   //跟后端领奖
+                        if (!string.IsNullOrEmpty(rewardConf.serverID))   //跟后端领奖
                         {
                             // The prize is reported only when the count equals pieceNum exactly; a
                             // count that jumps past it is never reported.
-                            if (viplevelconf.pieceNum == ActivityDataMgr.GetWheelActivityData().GetDataByID(m_RewardID).piece) //可以领取奖励
+                            if (rewardConf.pieceNum == ActivityDataMgr.GetWheelActivityData().GetDataByID(m_RewardID).piece) //可以领取奖励
                             {
                                 // The server reply is ignored; the local count is not rolled back
                                 // if the report fails.
-                                TSingleton<CreditServerMgr>.S.ReportCollectPrize(viplevelconf.serverID, data =>
+                                TSingleton<CreditServerMgr>.S.ReportCollectPrize(rewardConf.serverID, data =>
                                 {
                                 });
                             }
