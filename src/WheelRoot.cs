@@ -110,10 +110,10 @@ namespace SydaTia.Game
             UpdateCount ();
             int reward = rewardconf.GetRandomReward(m_WheelActivityData.GetPassDay());
 
-            TDWheelActivityReward rewardStr = TDWheelActivityRewardTable.GetData(reward);
+            TDWheelActivityReward prizeConf = TDWheelActivityRewardTable.GetData(reward);
 
-            int pieceID = rewardStr.pieceID;
-            int needpieceNum = rewardStr.pieceNum;
+            int pieceID = prizeConf.pieceID;
+            int needpieceNum = prizeConf.pieceNum;
 
             WheelActivityItemData itemdata = ActivityDataMgr.GetWheelActivityData().GetDataByID(pieceID);
 
@@ -121,10 +121,10 @@ namespace SydaTia.Game
             // server still has collect stock.
             if (itemdata != null && itemdata.piece == needpieceNum - 1)     //最后一个碎片轮盘停靠判断
             {
-                if (!string.IsNullOrEmpty(rewardStr.serverID))
+                if (!string.IsNullOrEmpty(prizeConf.serverID))
                 {
                     bool canGetPiece = false;
-                    TSingleton<CreditServerMgr>.S.HandleActivityStatus(rewardStr.serverID, (dataReceive) =>
+                    TSingleton<CreditServerMgr>.S.HandleActivityStatus(prizeConf.serverID, (dataReceive) =>
                     {
                         if (null != dataReceive && null != dataReceive.data && dataReceive.data.rest_collect_number > 0)   //还可以领取,随机抽
                         {
