@@ -40,7 +40,7 @@ namespace SydaTia.Game
             UnRegisterAllEvent();
         }
 
-        void RefreshData(int key,params object[] paem)
+        void RefreshData(int key,params object[] args)
         {
             // The row count comes from the table, so rows show whether or not the player owns any
             // fragments.
