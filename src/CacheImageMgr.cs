@@ -11,7 +11,7 @@ namespace SydaTia.Game
     /// </summary>
     public class CacheImageMgr : TSingleton<CacheImageMgr> {
 
-        private string name = "{0}.png";
+        private string nameFormat = "{0}.png";
 
         private string path = Application.persistentDataPath;
         public string LocalPath { get { return path; } }
@@ -33,7 +33,7 @@ namespace SydaTia.Game
 
             // The cache key is only the id, so a changed image under the same id is never
             // downloaded again.
-            if (!IsExistTexture(string.Format(name, identifyId)))
+            if (!IsExistTexture(string.Format(nameFormat, identifyId)))
             {
                 LoadNetWorkTexture(url, identifyId, action);
             }
@@ -45,7 +45,7 @@ namespace SydaTia.Game
 
         void LoadLocalTexture(string url, string identifyId, Action<Texture2D> action = null)
         {
-            FileStream fileStream = new FileStream(Path.Combine(path,string.Format(name,identifyId)), FileMode.Open, FileAccess.Read);
+            FileStream fileStream = new FileStream(Path.Combine(path,string.Format(nameFormat,identifyId)), FileMode.Open, FileAccess.Read);
             fileStream.Seek(0, SeekOrigin.Begin);
             byte[] bytes = new byte[fileStream.Length];
             fileStream.Read(bytes, 0, (int)fileStream.Length);
@@ -65,7 +65,7 @@ namespace SydaTia.Game
             // still passed to the callback.
             TSingleton<HttpWwwRequest>.S.GetTexture(new System.Uri(url).AbsoluteUri, delegate (Texture2D tex)
            {
-               SaveTex2Local(string.Format(name, identifyId), tex);
+               SaveTex2Local(string.Format(nameFormat, identifyId), tex);
                if (action != null) action(tex);
            });
         }
@@ -75,9 +75,9 @@ namespace SydaTia.Game
             return File.Exists(GetPathByName(name));
         }
 
-        public string GetPathByName(string nam)
+        public string GetPathByName(string name)
         {
-            return Path.Combine(path, nam);
+            return Path.Combine(path, name);
         }
 
         public void SaveTex2Local(string name, Texture2D tex)
@@ -129,7 +129,7 @@ namespace SydaTia.Game
             // across runtimes, so the cache can miss.
             int namecode = icon.GetHashCode();
 
-            bool isSaved = IsExistTexture(string.Format(this.name, namecode));
+            bool isSaved = IsExistTexture(string.Format(nameFormat, namecode));
 
             // A missing file means the player's avatar is new, so the stored name is cleared.
             if (!isSaved)   //如果保存了头像文件 文件名和之前的不同，替换掉
@@ -152,8 +152,7 @@ namespace SydaTia.Game
                 {
                     // The pivot at Vector2.zero places the sprite's origin at its bottom-left
                     // corner.
-                    Sprite sprite2 = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
-                    image.sprite = sprite2;
+                    image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
                 }
             };
 
