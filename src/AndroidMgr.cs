@@ -18,9 +18,7 @@ namespace SydaTia.Game
 
 			AndroidJavaObject contentResolver = acObj.Call<AndroidJavaObject>("getContentResolver");
 			AndroidJavaClass settingSecure = new AndroidJavaClass("android.provider.Settings$Secure");
-			string android_id = settingSecure.CallStatic<string>("getString", contentResolver, "android_id");
-
-			return android_id;
+			return settingSecure.CallStatic<string>("getString", contentResolver, "android_id");
 		}
 
 		/// <summary>
